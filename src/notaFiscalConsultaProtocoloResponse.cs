@@ -1,0 +1,14 @@
+#region
+
+using Newtonsoft.Json;
+
+#endregion
+
+/// <summary>
+/// Protocol lookup result, also wrapped in a "status" object.
+/// </summary>
+public class notaFiscalConsultaProtocoloResponse
+{
+    [JsonProperty("status")]
+    public ConsultaStatus Status { get; set; }
+}
