@@ -1,6 +1,7 @@
 #region
 
 using Newtonsoft.Json;
+using plugins.Dorvavex;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 
-namespace NFeDorvaVex
+namespace plugins.Dorvavex
 {
     /// <summary>
     /// Maps one invoice record from the lookup's JSON. Json.NET matches each property by its

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
-namespace NfseLib.plugin_dorvavex
+namespace plugins.Dorvavex
 {
 	/// <summary>
 	/// Maps the JSON reply of the receipt status query. Nullable value types let absent or null
