@@ -50,11 +50,16 @@ public class PluginDorvaVexTests
 	}
 
 	/// <summary>
-	/// The text of the first element of that name in an ABRASF answer.
+	/// The first element of that name in an ABRASF answer.
 	/// </summary>
+	private static XElement Elemento(string resposta, string nome)
+	{
+		return XElement.Parse(resposta).Descendants().First(e => e.Name.LocalName == nome);
+	}
+
 	private static string Valor(string resposta, string nome)
 	{
-		return XElement.Parse(resposta).Descendants().First(e => e.Name.LocalName == nome).Value;
+		return Elemento(resposta, nome).Value;
 	}
 
 	private static JsonObject NotaDoServico(string nrRps)
@@ -112,9 +117,9 @@ public class PluginDorvaVexTests
 		solucao.BeltaroConsultarNfseRps(envio, url, null, ref resposta);
 
 		Assert.Equal(NotaDoServico("203")["nr_nota"].ToString(), Valor(resposta, "Numero"));
-		var rps = XElement.Parse(resposta).Descendants().First(e => e.Name.LocalName == "IdentificacaoRps");
-		Assert.Equal("203", Valor(rps.ToString(), "Numero"));
-		Assert.Equal("A", Valor(rps.ToString(), "Serie"));
+		string rps = Elemento(resposta, "IdentificacaoRps").ToString();
+		Assert.Equal("203", Valor(rps, "Numero"));
+		Assert.Equal("A", Valor(rps, "Serie"));
 
 		envio.ConsultarNfseRpsEnvio.IdentificacaoRps.Numero = "999";
 		solucao.BeltaroConsultarNfseRps(envio, url, null, ref resposta);
@@ -130,7 +135,7 @@ public class PluginDorvaVexTests
 		string resposta = "";
 		solucao.BeltaroCancelarNfse(envio, url, null, ref resposta);
 
-		var pedido = XElement.Parse(resposta).Descendants().First(e => e.Name.LocalName == "IdentificacaoNfse").ToString();
+		string pedido = Elemento(resposta, "IdentificacaoNfse").ToString();
 		Assert.Equal(NotaDoServico("204")["nr_nota"].ToString(), Valor(pedido, "Numero"));
 		Assert.Equal(CNPJ, Valor(pedido, "Cnpj"));
 		Assert.Equal("12345", Valor(pedido, "InscricaoMunicipal"));
