@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -99,7 +100,9 @@ namespace DorvaVexServer
 			nota["data_cancela"] = null;
 			nota["motivo_canc"] = null;
 			Notas.Add(nota);
-			return Retorno(nota, "0", "Nota emitida", "verificacao");
+			JsonObject resposta = Retorno(nota, "0", "Nota emitida");
+			resposta["verificacao"] = (string)nota["verificacao"];
+			return resposta;
 		}
 
 		private JsonObject Buscar(JsonObject pedido, string campo)
@@ -115,7 +118,7 @@ namespace DorvaVexServer
 
 		private JsonObject Cancelar(JsonObject pedido)
 		{
-			JsonObject nota = Notas.Find(n => Igual(n, pedido, "userid") && Igual(n, pedido, "id") && Igual(n, pedido, "nr_nota"));
+			JsonObject nota = Procurar(pedido, "id", "nr_nota");
 			if (nota == null)
 				return Status("4", "Nota " + pedido["nr_nota"] + " com id " + pedido["id"] + " nao encontrada");
 			if ((string)nota["situacao"] == "cancelada")
@@ -128,11 +131,11 @@ namespace DorvaVexServer
 		}
 
 		/// <summary>
-		/// The invoice of the request's userid whose field campo equals the request's.
+		/// The invoice of the request's userid whose fields campos equal the request's.
 		/// </summary>
-		private JsonObject Procurar(JsonObject pedido, string campo)
+		private JsonObject Procurar(JsonObject pedido, params string[] campos)
 		{
-			return Notas.Find(n => Igual(n, pedido, "userid") && Igual(n, pedido, campo));
+			return Notas.Find(n => Igual(n, pedido, "userid") && campos.All(campo => Igual(n, pedido, campo)));
 		}
 
 		private static bool Igual(JsonObject a, JsonObject b, string campo)
@@ -140,10 +143,10 @@ namespace DorvaVexServer
 			return a[campo]?.ToJsonString() == b[campo]?.ToJsonString();
 		}
 
-		private static JsonObject Retorno(JsonObject nota, string codigo, string mensagem, params string[] campos)
+		private static JsonObject Retorno(JsonObject nota, string codigo, string mensagem)
 		{
 			JsonObject resposta = Status(codigo, mensagem);
-			foreach (string campo in new List<string>(campos) { "userid", "id", "nr_nota" })
+			foreach (string campo in new[] { "userid", "id", "nr_nota" })
 				resposta[campo] = nota[campo]?.DeepClone();
 			return resposta;
 		}
