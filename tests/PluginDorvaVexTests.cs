@@ -22,6 +22,9 @@ public class PluginDorvaVexTests
 
 	private static readonly ServicoDorvaVex servico;
 	private static readonly string url;
+	// The stand-in's HttpListener answers a host name it does not serve with an HTML 404 page.
+	private static readonly string urlPaginaDeErro;
+	private const string PAGINA_DE_ERRO = "<h1>Not Found (Not Found)</h1>";
 
 	private readonly plugin_dorvavex plugin = new plugin_dorvavex();
 	private IPluginSolucao solucao => plugin;
@@ -41,6 +44,7 @@ public class PluginDorvaVexTests
 		servico.Iniciar();
 		Task.Run(servico.Atender);
 		url = "http://127.0.0.1:" + porta + "/webservice.php";
+		urlPaginaDeErro = "http://localhost:" + porta + "/webservice.php";
 	}
 
 	private static T Ler<T>(string arquivo)
@@ -86,6 +90,9 @@ public class PluginDorvaVexTests
 		Assert.Equal(NotaDoServico("201")["id"].ToString(), Valor(resposta, "Protocolo"));
 
 		Assert.Equal("2 - RPS 201 ja emitido para este usuario", Valor(Enviar("201"), "Correcao"));
+
+		solucao.BeltaroEnviarLoteRps(Ler<BeltaroEnviarLoteRpsEnvio>("enviar.xml"), urlPaginaDeErro, null, ref resposta);
+		Assert.Equal(PAGINA_DE_ERRO, Valor(resposta, "Correcao"));
 	}
 
 	[Fact]
@@ -105,6 +112,9 @@ public class PluginDorvaVexTests
 		solucao.BeltaroConsultarLoteRps(envio, url, null, ref resposta);
 		Assert.Equal("E99", Valor(resposta, "Codigo"));
 		Assert.Equal("3 - Nenhuma nota encontrada com id 9999", Valor(resposta, "Mensagem"));
+
+		solucao.BeltaroConsultarLoteRps(envio, urlPaginaDeErro, null, ref resposta);
+		Assert.Equal(PAGINA_DE_ERRO, Valor(resposta, "Mensagem"));
 	}
 
 	[Fact]
@@ -124,6 +134,9 @@ public class PluginDorvaVexTests
 		envio.ConsultarNfseRpsEnvio.IdentificacaoRps.Numero = "999";
 		solucao.BeltaroConsultarNfseRps(envio, url, null, ref resposta);
 		Assert.Equal("3 - Nenhuma nota encontrada com nrrps 999", Valor(resposta, "Mensagem"));
+
+		solucao.BeltaroConsultarNfseRps(envio, urlPaginaDeErro, null, ref resposta);
+		Assert.Equal(PAGINA_DE_ERRO, Valor(resposta, "Mensagem"));
 	}
 
 	[Fact]
@@ -144,6 +157,9 @@ public class PluginDorvaVexTests
 
 		solucao.BeltaroCancelarNfse(envio, url, null, ref resposta);
 		Assert.Equal("E99", Valor(resposta, "Codigo"));
+
+		solucao.BeltaroCancelarNfse(envio, urlPaginaDeErro, null, ref resposta);
+		Assert.Equal(PAGINA_DE_ERRO, Valor(resposta, "Mensagem"));
 	}
 
 	[Fact]

@@ -83,13 +83,13 @@ namespace plugins
 			{
 				notaFiscalEnvioResponse nfsEnvioResponse;
 
-				// Any HTTP status other than 200 is reported as an error carrying the raw body. If
-				// Requisicao returned null, request.Content above has already thrown, and that
+				// Any HTTP status other than 200 is reported as an error carrying the body, escaped for
+				// XML. If Requisicao returned null, request.Content above has already thrown, and that
 				// happens outside this try block.
 				if (!request.StatusCode.Equals(HttpStatusCode.OK))
 				{
 					resposta = "<?xml version=\"1.0\" encoding=\"iso-8859-1\"?><EnviarLoteRpsResposta xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E</Codigo><Mensagem>Verficiar Log do integrador para identificar erro</Mensagem><Correcao>" +
-						   request.Content.Trim() + "</Correcao></MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>";
+						   System.Security.SecurityElement.Escape(request.Content.Trim()) + "</Correcao></MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>";
 				}
 				else
 				{
@@ -152,7 +152,7 @@ namespace plugins
 				{
 					resposta =
 						"<ConsultarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><Situacao>1</Situacao><ListaMensagemRetorno><MensagemRetorno><Codigo>E99</Codigo><Mensagem>"
-						+ cliente.Content.Trim() + "</Mensagem><Correcao>Verficiar Log do integrador para identificar erro.</Correcao></MensagemRetorno></ListaMensagemRetorno></ConsultarLoteRpsResposta>";
+						+ System.Security.SecurityElement.Escape(cliente.Content.Trim()) + "</Mensagem><Correcao>Verficiar Log do integrador para identificar erro.</Correcao></MensagemRetorno></ListaMensagemRetorno></ConsultarLoteRpsResposta>";
 				}
 				else
 				{
@@ -226,7 +226,7 @@ namespace plugins
 				{
 					resposta =
 						"<ConsultarNfseRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E</Codigo><Mensagem>"
-						+ cliente.Content.Trim() + "</Mensagem></MensagemRetorno></ListaMensagemRetorno></ConsultarNfseRpsResposta>";
+						+ System.Security.SecurityElement.Escape(cliente.Content.Trim()) + "</Mensagem></MensagemRetorno></ListaMensagemRetorno></ConsultarNfseRpsResposta>";
 				}
 				else
 				{
@@ -301,7 +301,7 @@ namespace plugins
 				{
 					resposta =
 						"<CancelarNfseResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E99</Codigo><Mensagem>"
-						+ cliente.Content.Trim() + "</Mensagem><Correcao>Verifcar erro retornado!</Correcao></MensagemRetorno></ListaMensagemRetorno></CancelarNfseResposta>";
+						+ System.Security.SecurityElement.Escape(cliente.Content.Trim()) + "</Mensagem><Correcao>Verifcar erro retornado!</Correcao></MensagemRetorno></ListaMensagemRetorno></CancelarNfseResposta>";
 				}
 				else
 				{
