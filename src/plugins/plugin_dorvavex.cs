@@ -563,7 +563,7 @@ namespace plugins
 
 			try
 			{
-				System.IO.StreamReader s = new System.IO.StreamReader("lotes\\" + arq);
+				using System.IO.StreamReader s = new System.IO.StreamReader("lotes\\" + arq);
 				ret = int.Parse(s.ReadLine());
 			}
 			catch (Exception e)
