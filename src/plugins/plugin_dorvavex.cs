@@ -69,9 +69,9 @@ namespace plugins
 			
 			url = url + SERVICOS[0];
 
-			IRestResponse request = Requisicao(Method.POST, url, notaRequest);
+			IRestResponse retorno = Requisicao(Method.POST, url, notaRequest);
 
-			Log.WriteLine("RESPOSTA\r\n" + request.Content);
+			Log.WriteLine("RESPOSTA\r\n" + retorno.Content);
 
 			string dataEmissao;
 			// The first RPS date is reported back as DataRecebimento, not the time the server
@@ -84,17 +84,17 @@ namespace plugins
 				notaFiscalEnvioResponse nfsEnvioResponse;
 
 				// Any HTTP status other than 200 is reported as an error carrying the body, escaped for
-				// XML. If Requisicao returned null, request.Content above has already thrown, and that
+				// XML. If Requisicao returned null, retorno.Content above has already thrown, and that
 				// happens outside this try block.
-				if (!request.StatusCode.Equals(HttpStatusCode.OK))
+				if (!retorno.StatusCode.Equals(HttpStatusCode.OK))
 				{
 					resposta = "<?xml version=\"1.0\" encoding=\"iso-8859-1\"?><EnviarLoteRpsResposta xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\" xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E</Codigo><Mensagem>Verficiar Log do integrador para identificar erro</Mensagem><Correcao>" +
-						   System.Security.SecurityElement.Escape(request.Content.Trim()) + "</Correcao></MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>";
+						   System.Security.SecurityElement.Escape(retorno.Content.Trim()) + "</Correcao></MensagemRetorno></ListaMensagemRetorno></EnviarLoteRpsResposta>";
 				}
 				else
 				{
-					string respost = ExtrairBlocoJson(request.Content);
-					nfsEnvioResponse = JsonConvert.DeserializeObject<notaFiscalEnvioResponse>(respost);
+					string json = ExtrairBlocoJson(retorno.Content);
+					nfsEnvioResponse = JsonConvert.DeserializeObject<notaFiscalEnvioResponse>(json);
 
 					// Code "0" from the server means the batch was accepted. Status.Id becomes the
 					// protocol used by the lot query and is stored locally for cancellation.
@@ -142,21 +142,21 @@ namespace plugins
 			url = url + SERVICOS[1];
 			Log.WriteLine("ENVIO convertido\r\n"+url);
 
-			IRestResponse cliente = Requisicao(Method.POST, url, request);
+			IRestResponse retorno = Requisicao(Method.POST, url, request);
 			
-			Log.WriteLine("RESPOSTA\r\n" + cliente.Content);
+			Log.WriteLine("RESPOSTA\r\n" + retorno.Content);
 
 			try
 			{
-				if (!cliente.StatusCode.Equals(HttpStatusCode.OK))
+				if (!retorno.StatusCode.Equals(HttpStatusCode.OK))
 				{
 					resposta =
 						"<ConsultarLoteRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><Situacao>1</Situacao><ListaMensagemRetorno><MensagemRetorno><Codigo>E99</Codigo><Mensagem>"
-						+ System.Security.SecurityElement.Escape(cliente.Content.Trim()) + "</Mensagem><Correcao>Verficiar Log do integrador para identificar erro.</Correcao></MensagemRetorno></ListaMensagemRetorno></ConsultarLoteRpsResposta>";
+						+ System.Security.SecurityElement.Escape(retorno.Content.Trim()) + "</Mensagem><Correcao>Verficiar Log do integrador para identificar erro.</Correcao></MensagemRetorno></ListaMensagemRetorno></ConsultarLoteRpsResposta>";
 				}
 				else
 				{
-					string json = ExtrairBlocoJson(cliente.Content);
+					string json = ExtrairBlocoJson(retorno.Content);
 					notaFiscalConsultaProtocoloResponse response =
 						JsonConvert.DeserializeObject<notaFiscalConsultaProtocoloResponse>(json);
 
@@ -216,21 +216,21 @@ namespace plugins
 			url = url + SERVICOS[3];
 			Log.WriteLine("ENVIO convertido\r\n"+url);
 
-			IRestResponse cliente = Requisicao(Method.POST, url, request);
+			IRestResponse retorno = Requisicao(Method.POST, url, request);
 			
-			Log.WriteLine("RESPOSTA\r\n" + cliente.Content);
+			Log.WriteLine("RESPOSTA\r\n" + retorno.Content);
 
 			try
 			{
-				if (!cliente.StatusCode.Equals(HttpStatusCode.OK))
+				if (!retorno.StatusCode.Equals(HttpStatusCode.OK))
 				{
 					resposta =
 						"<ConsultarNfseRpsResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E</Codigo><Mensagem>"
-						+ System.Security.SecurityElement.Escape(cliente.Content.Trim()) + "</Mensagem></MensagemRetorno></ListaMensagemRetorno></ConsultarNfseRpsResposta>";
+						+ System.Security.SecurityElement.Escape(retorno.Content.Trim()) + "</Mensagem></MensagemRetorno></ListaMensagemRetorno></ConsultarNfseRpsResposta>";
 				}
 				else
 				{
-					string json = ExtrairBlocoJson(cliente.Content);
+					string json = ExtrairBlocoJson(retorno.Content);
 					notaFiscalConsultaRpsResponse response =
 						JsonConvert.DeserializeObject<notaFiscalConsultaRpsResponse>(json);
 
@@ -291,21 +291,21 @@ namespace plugins
 			url = url + SERVICOS[2];
 			Log.WriteLine("ENVIO convertido\r\n"+url);
 
-			IRestResponse cliente = Requisicao(Method.POST, url, request);
+			IRestResponse retorno = Requisicao(Method.POST, url, request);
 
-			Log.WriteLine("RESPOSTA\r\n" + cliente.Content);
+			Log.WriteLine("RESPOSTA\r\n" + retorno.Content);
 
 			try
 			{
-				if (!cliente.StatusCode.Equals(HttpStatusCode.OK))
+				if (!retorno.StatusCode.Equals(HttpStatusCode.OK))
 				{
 					resposta =
 						"<CancelarNfseResposta xmlns=\"http://www.abrasf.org.br/nfse.xsd\"><ListaMensagemRetorno><MensagemRetorno><Codigo>E99</Codigo><Mensagem>"
-						+ System.Security.SecurityElement.Escape(cliente.Content.Trim()) + "</Mensagem><Correcao>Verifcar erro retornado!</Correcao></MensagemRetorno></ListaMensagemRetorno></CancelarNfseResposta>";
+						+ System.Security.SecurityElement.Escape(retorno.Content.Trim()) + "</Mensagem><Correcao>Verifcar erro retornado!</Correcao></MensagemRetorno></ListaMensagemRetorno></CancelarNfseResposta>";
 				}
 				else
 				{
-					string json = ExtrairBlocoJson(cliente.Content);
+					string json = ExtrairBlocoJson(retorno.Content);
 					notaFiscalCancelarResponse response =
 						JsonConvert.DeserializeObject<notaFiscalCancelarResponse>(json);
 					// The cancellation time is the local clock at the moment the reply is read,
@@ -392,7 +392,7 @@ namespace plugins
 			tcDadosPrestador
 				prestador = orig.ComplementoLote.DadosPrestador;
 			var tomador = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Tomador;
-			var dadosPrestadorRps = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Rps;
+			var dadosRps = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Rps;
 			var dadosServico = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Servico;
 			var dadosValores = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Servico.Valores;
 		    var infDeclaracaoPrestacaoServico = orig.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico;
@@ -417,9 +417,9 @@ namespace plugins
 			// With environment "h", the literal "homologacao" is sent in place of the configured
 			// key. The out parameter token still receives the configured key either way.
 			ret.Token = orig.Ambiente.Equals("h") ? "homologacao" : token;
-			ret.Ano = dadosPrestadorRps.DataEmissao.Year;
-			ret.Mes = dadosPrestadorRps.DataEmissao.Month;
-			ret.DataEmissao = dadosPrestadorRps.DataEmissao;
+			ret.Ano = dadosRps.DataEmissao.Year;
+			ret.Mes = dadosRps.DataEmissao.Month;
+			ret.DataEmissao = dadosRps.DataEmissao;
 			ret.ValorNota = valorNota;
 			ret.Obs = orig.ComplementoLote.Observacao;
 			// The service list item has its dots removed before parsing, so "14.01" becomes 1401.
@@ -438,7 +438,7 @@ namespace plugins
 			
 			ret.Modalidade = 1;
 
-			ret.NrRps = dadosPrestadorRps.IdentificacaoRps.Numero;
+			ret.NrRps = dadosRps.IdentificacaoRps.Numero;
 			ret.NrNotaSub = "";
 			ret.Local = orig.ComplementoLote.NomeMunicipioPrestador;
 			ret.NomeTomador = tomador.RazaoSocial;
