@@ -73,11 +73,9 @@ namespace plugins
 
 			Log.WriteLine("RESPOSTA\r\n" + retorno.Content);
 
-			string dataEmissao;
 			// The first RPS date is reported back as DataRecebimento, not the time the server
 			// received the batch.
-			DateTime dt = envio.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Rps.DataEmissao;
-			dataEmissao = dt.ToString("yyyy-MM-ddTHH:mm:ss");
+			string dataEmissao = envio.EnviarLoteRpsEnvio.LoteRps.ListaRps[0].InfDeclaracaoPrestacaoServico.Rps.DataEmissao.ToString("yyyy-MM-ddTHH:mm:ss");
 
 			try
 			{
@@ -372,8 +370,7 @@ namespace plugins
 					request.AddParameter("application/json", jsonString, ParameterType.RequestBody);
 				}
 
-				IRestResponse response = client.Execute(request);
-				return response;
+				return client.Execute(request);
 			}
 			catch (Exception e)
 			{
@@ -412,7 +409,7 @@ namespace plugins
 			// The user id comes from the configurator entry "userId" for the batch CNPJ/CPF and
 			// must parse as an int, otherwise this throws before any request is made.
 			ret.UserId = int.Parse(FunGenericas.BuscaComplementosConfigurador(orig.EnviarLoteRpsEnvio.LoteRps.CpfCnpj.Item, "userId"));
-			token = FunGenericas.BuscaChaveConfigurador(orig.ComplementoLote.DadosPrestador.IdentificacaoPrestador.CpfCnpj.Item);
+			token = FunGenericas.BuscaChaveConfigurador(prestador.IdentificacaoPrestador.CpfCnpj.Item);
 
 			// With environment "h", the literal "homologacao" is sent in place of the configured
 			// key. The out parameter token still receives the configured key either way.
